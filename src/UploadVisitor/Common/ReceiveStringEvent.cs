@@ -1,0 +1,4 @@
+namespace UploadVisitor.Common
+{
+    public delegate void ReceiveStringEvent(object sender, uint flag, string str);
+}

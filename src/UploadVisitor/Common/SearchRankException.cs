@@ -1,0 +1,11 @@
+using System;
+
+
+namespace UploadVisitor.Common
+{
+    class SearchRankException : Exception
+    {
+        public SearchRankException(string msg)
+            :base(msg){ }
+    }
+}

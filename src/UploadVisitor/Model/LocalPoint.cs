@@ -1,0 +1,10 @@
+namespace UploadVisitor.Model
+{
+    class LocalPoint
+    {
+        public int X;
+        public int Y;
+        public int action;
+        public int sleepTime;
+    }
+}

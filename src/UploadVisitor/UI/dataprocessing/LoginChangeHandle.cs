@@ -1,0 +1,4 @@
+namespace UploadVisitor.UI.dataprocessing
+{
+    public delegate void LoginChangeHandle(bool isLogin, string msg);
+}

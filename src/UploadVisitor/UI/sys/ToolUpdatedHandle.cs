@@ -1,0 +1,4 @@
+namespace UploadVisitor.UI.sys
+{
+    public delegate void ToolUpdated(int type, string version);
+}

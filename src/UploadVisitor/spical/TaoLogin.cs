@@ -1,0 +1,8 @@
+namespace UploadVisitor.spical
+{
+    public delegate void SelectMainTabChanged(object sender, int index);
+
+    public delegate void CheckUpdate();
+   
+    
+}

@@ -1,0 +1,9 @@
+namespace Win32
+{
+    /// <summary>
+    /// Empty placeholder type.
+    /// </summary>
+    internal class IODeviceOperate
+    {
+    }
+}
