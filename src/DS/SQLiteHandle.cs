@@ -153,7 +153,7 @@ Create table if not exists Illegaltrade(wangwang varchar(50), orderid varchar(20
         /// 执行语句 (insert update delete)
         /// </summary>
         /// <param name="sql"></param>
-        public bool executeNonQuery(string sql)
+        public bool executeNonQuery(string sql, params SQLiteParameter[] parameters)
         {
             bool isSuccessed = true;
             lock (locker_sql)
@@ -168,7 +168,9 @@ Create table if not exists Illegaltrade(wangwang varchar(50), orderid varchar(20
                     {
                         // ExecuteNonQuery returns -1 for statements with no row count, so >= 0
                         // treats those as failures.
-                        isSuccessed = new SQLiteCommand(sql, conn,tran).ExecuteNonQuery() >= 0;
+                        SQLiteCommand command = new SQLiteCommand(sql, conn,tran);
+                        command.Parameters.AddRange(parameters);
+                        isSuccessed = command.ExecuteNonQuery() >= 0;
                         tran.Commit();
                     }
                     catch (Exception e)

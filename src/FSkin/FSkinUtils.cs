@@ -75,11 +75,9 @@ namespace FSkin
             GraphicsPath gp = new GraphicsPath();
 
             gp.AddArc(x, y, l, l, 180, 90);
-            // Uses width and height directly as the right and bottom coordinates, so the result
-            // matches the rectangle only when x and y are 0.
-            gp.AddArc(width - l, y, l, l, 270, 90);
-            gp.AddArc(width - l, height - l, l, l, 0, 90);
-            gp.AddArc(x, height - l, l, l, 90, 90);
+            gp.AddArc(x + width - l, y, l, l, 270, 90);
+            gp.AddArc(x + width - l, y + height - l, l, l, 0, 90);
+            gp.AddArc(x, y + height - l, l, l, 90, 90);
             gp.CloseAllFigures();
 
             return gp;

@@ -26,7 +26,7 @@ namespace UploadVisitor.Common
             return Regex.IsMatch(value, "^\\d*$");
         }
 
-        public static void WriteLog(Exception e)
+        public static void WriteLog(this Exception e)
         {
             WriteLog(Environment.NewLine + " Exception:" + e + Environment.NewLine + " ToString:" + e.ToString());
         }

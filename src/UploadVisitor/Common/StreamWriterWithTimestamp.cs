@@ -19,7 +19,7 @@ namespace UploadVisitor.Common
 
         public override void WriteLine(string value)
         {
-            base.WriteLine(GetTimestamp() + value);
+            base.Write(GetTimestamp() + value + NewLine);
         }
     }
 }

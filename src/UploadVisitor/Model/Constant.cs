@@ -62,7 +62,7 @@ namespace UploadVisitor.Model
             {
                 if (!_regHostIsSet)
                 {
-                    _regHost = value; return;
+                    _regHost = value; _regHostIsSet = true; return;
                 }
                 throw new Exception("重复设置 RegHost");
             }

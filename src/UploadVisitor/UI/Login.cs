@@ -21,4 +21,23 @@ namespace UploadVisitor.UI
 
     public delegate void CheckUpdate();
 
+    public class TxgInfoChangedEventArgs : System.EventArgs
+    {
+        public TxgLoginInfo TxgInfo { get; set; }
+        public LoginType LoginType { get; set; }
+    }
+
+    public class Login
+    {
+        public static event TxgInfoChanged TxgLoginInfoChanged;
+
+        /// <summary>
+        /// 通知登录信息变化
+        /// </summary>
+        public static void OnTxgLoginInfoChanged(object sender, TxgLoginInfo info, LoginType type)
+        {
+            TxgLoginInfoChanged?.Invoke(sender, new TxgInfoChangedEventArgs { TxgInfo = info, LoginType = type });
+        }
+    }
+
 }

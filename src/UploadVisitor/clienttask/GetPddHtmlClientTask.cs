@@ -1,0 +1,43 @@
+using System;
+using UploadVisitor.Common;
+using UploadVisitor.Model;
+
+namespace UploadVisitor.clienttask
+{
+    /// <summary>
+    /// 打开任务给出的页面并反馈页面 HTML
+    /// </summary>
+    class GetPddHtmlClientTask : AClientTask<PddHtmlTask>
+    {
+        public GetPddHtmlClientTask()
+        {
+            SetHost();
+            PunishTime = DateTime.Now.AddMinutes(-10);
+        }
+
+        private void getPddHtml()
+        {
+            LoadAndWait(CurrentTask.url);
+            CurrentTask.html = workWebView.EvalScript("document.documentElement.outerHTML")?.ToString();
+            if (string.IsNullOrEmpty(CurrentTask.html))
+            {
+                throw new SearchRankException("Pdd页面获取异常");
+            }
+        }
+
+        public override void ExcuteTask()
+        {
+            ExcuteSearch(getPddHtml, msg => { CurrentTask.success = false; CurrentTask.msg = msg; });
+        }
+
+        public override void FeedBack(string result)
+        {
+            FeedBack("ClientSpider/finishPddHtmlTask", result);
+        }
+
+        public override void FetchTask()
+        {
+            FetchTask("ClientSpider/getPddHtmlTask");
+        }
+    }
+}

@@ -1,0 +1,182 @@
+using Newtonsoft.Json.Linq;
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using UploadVisitor.clienttask;
+using Xunit;
+
+namespace UploadVisitor.Tests
+{
+    public class ClientTaskTests
+    {
+        const string Tasks = "http://tasks.example/";
+
+        static JObject RunTbRank(string keyword, string goodId, int type)
+        {
+            StandIns.Reset();
+            StandIns.Queue(StandIns.TaskHost, "ClientSpider/getPddSkuRankTask", $"[{{\"keyword\":\"{keyword}\",\"goodId\":\"{goodId}\",\"type\":{type}}}]");
+            var client = new TbRankClientTask();
+            client.FetchTask();
+            client.ExcuteTask();
+            string path = (type & 10) > 0 ? "ClientSpider/finishSkuRankTaskNew" : "ClientSpider/finishPddSkuRankTask";
+            return (JObject)StandIns.Results(StandIns.TaskHost, path).Single();
+        }
+
+        [Fact]
+        public void MobileRankCountsOrganicItemsAcrossApiPages()
+        {
+            JObject r = RunTbRank("红色", "1006", 4);
+            Assert.Equal(6, (int)r["rank"]);
+            Assert.Equal(0, (int)r["adRank"]);
+            Assert.True((bool)r["success"]);
+        }
+
+        [Fact]
+        public void MobileSellerSearchReportsEachSellerItem()
+        {
+            JObject r = RunTbRank("红色", "shopA", 4 | 8);
+            Assert.Equal(new[] { "1001", "1003", "1006", "2003" }, r["rankInfos"].Select(i => (string)i["goodId"]).OrderBy(s => s));
+            Assert.Equal(3, (int)r["rank"]);
+            Assert.Equal(1, (int)r["adRank"]);
+            Assert.Equal(6, (int)r["rankInfos"].Single(i => (string)i["goodId"] == "1006")["rank"]);
+        }
+
+        [Fact]
+        public void DesktopRankWalksAjaxPages()
+        {
+            JObject r = RunTbRank("红色", "1006", 1);
+            Assert.Equal(6, (int)r["rank"]);
+            Assert.Equal(0, (int)r["adRank"]);
+            // the page walk keeps the findTbItemId defined on the first page
+            JObject ad = RunTbRank("红色", "2003", 1);
+            Assert.Equal(0, (int)ad["rank"]);
+            Assert.Equal(3, (int)ad["adRank"]);
+        }
+
+        [Fact]
+        public void DesktopRankStopsAtTheLastPageWhenAbsent()
+        {
+            JObject r = RunTbRank("红色", "9999", 1);
+            Assert.Equal("当前无排名", (string)r["msg"]);
+            Assert.Equal(2, StandIns.Requests().Count(u => ((string)u).Contains("ajax=true")));
+        }
+
+        [Fact]
+        public void DesktopSellerSearchReportsEachSellerItem()
+        {
+            JObject r = RunTbRank("红色", "shopB", 1 | 2);
+            Assert.Equal(new[] { "1002", "1005", "2002" }, r["rankInfos"].Select(i => (string)i["goodId"]).OrderBy(s => s));
+            Assert.Equal(2, (int)r["rankInfos"].Single(i => (string)i["goodId"] == "2002")["adRank"]);
+        }
+
+        [Fact]
+        public void FailedSearchIsReportedAndHoldsTheClientBack()
+        {
+            StandIns.Reset();
+            StandIns.Queue(StandIns.TaskHost, "ClientSpider/getPddSkuRankTask", "[{\"keyword\":\"没有\",\"goodId\":\"shopA\",\"type\":3},{\"keyword\":\"红色\",\"goodId\":\"shopA\",\"type\":3}]");
+            var client = new TbRankClientTask();
+            client.FetchTask();
+            client.ExcuteTask();
+            JObject r = (JObject)StandIns.Results(StandIns.TaskHost, "ClientSpider/finishSkuRankTaskNew").Single();
+            Assert.False((bool)r["success"]);
+            Assert.Equal("Pc查询异常", (string)r["msg"]);
+            Assert.True(client.PunishTime > DateTime.Now.AddMinutes(19));
+            Assert.False(client.CheckCanExcute());
+            Assert.Throws<Common.RunningStatusException>(() => client.ExcuteTask());
+        }
+
+        [Fact]
+        public void OverloadAnswerFailsTheMobileSearch()
+        {
+            StandIns.Reset("{\"overload\":true}");
+            StandIns.Queue(StandIns.TaskHost, "ClientSpider/getPddSkuRankTask", "[{\"keyword\":\"红色\",\"goodId\":\"1001\",\"type\":4}]");
+            var client = new TbRankClientTask();
+            client.FetchTask();
+            client.ExcuteTask();
+            JObject r = (JObject)StandIns.Results(StandIns.TaskHost, "ClientSpider/finishPddSkuRankTask").Single();
+            Assert.Equal("wx api调用失败", (string)r["msg"]);
+        }
+
+        [Fact]
+        public void JalvidorUsesItsOwnServer()
+        {
+            StandIns.Reset();
+            StandIns.Queue(Tasks, "ClientSpider/getRankSearchTask", "[{\"keyword\":\"红色\",\"goodId\":\"1002\",\"type\":4}]");
+            var client = new JalvidorTbRankClientTask();
+            client.FetchTask();
+            client.ExcuteTask();
+            Assert.Equal(2, (int)StandIns.Results(Tasks, "ClientSpider/finishRankSearchTask").Single()["rank"]);
+        }
+
+        [Fact]
+        public void FirstScreenReportsEveryItemWithoutLoadingPictures()
+        {
+            StandIns.Reset();
+            StandIns.Queue(StandIns.TaskHost, "ClientSpider/getFirstScreenTask", "[{\"keyword\":\"红色\"}]");
+            var client = new FirstScreenClientTask();
+            client.FetchTask();
+            client.ExcuteTask();
+            JArray infos = (JArray)StandIns.Results(StandIns.TaskHost, "ClientSpider/finishFirstScreenTask").Single()["rankInfos"];
+            Assert.Equal(new[] { "2001:0:1", "1001:1:0", "1002:2:0", "1003:3:0" }, infos.Select(i => $"{i["goodId"]}:{i["rank"]}:{i["adRank"]}"));
+            Assert.DoesNotContain(StandIns.Requests(), u => ((string)u).Contains("alicdn.com"));
+            // the same page loaded without the filter does fetch its pictures
+            StandIns.Queue(StandIns.TaskHost, "ClientSpider/getPddHtmlTask", "[{\"url\":\"https://s.taobao.com/search?q=%E7%BA%A2%E8%89%B2\"}]");
+            var html = new GetPddHtmlClientTask();
+            html.FetchTask();
+            html.ExcuteTask();
+            Assert.Contains(StandIns.Requests(), u => ((string)u).Contains("alicdn.com"));
+        }
+
+        [Fact]
+        public void PddRankCountsOrganicAndAdGoods()
+        {
+            StandIns.Reset();
+            StandIns.Queue(StandIns.TaskHost, "ClientSpider/getPddSkuRankTask", "[{\"keyword\":\"红色\",\"goodId\":\"1003\"},{\"keyword\":\"红色\",\"goodId\":\"2001\"},{\"keyword\":\"红色\",\"goodId\":\"1006\"}]");
+            var client = new PddRankClientTask();
+            client.FetchTask();
+            for (int i = 0; i < 3; i++)
+            {
+                // a success holds the client back for 20 ms
+                Thread.Sleep(50);
+                client.ExcuteTask();
+            }
+            JArray r = StandIns.Results(StandIns.TaskHost, "ClientSpider/finishPddSkuRankTask");
+            Assert.Equal(new[] { "3:0:", "0:1:", "0:0:当前无排名" }, r.Select(i => $"{i["rank"]}:{i["adRank"]}:{i["msg"]}"));
+        }
+
+        [Fact]
+        public void PddHtmlIsReported()
+        {
+            StandIns.Reset();
+            StandIns.Queue(StandIns.TaskHost, "ClientSpider/getPddHtmlTask", "[{\"url\":\"http://mobile.yangkeduo.com/goods.html?goods_id=1004\"}]");
+            var client = new GetPddHtmlClientTask();
+            client.FetchTask();
+            client.ExcuteTask();
+            Assert.Contains("红色 运动鞋 C1", (string)StandIns.Results(StandIns.TaskHost, "ClientSpider/finishPddHtmlTask").Single()["html"]);
+        }
+
+        [Fact]
+        public void LoopLogsWhatThrowsAndGoesOn()
+        {
+            StandIns.Reset();
+            StandIns.Queue(StandIns.TaskHost, "ClientSpider/getFirstScreenTask", "[1]");
+            StandIns.Queue(StandIns.TaskHost, "ClientSpider/getPddSkuRankTask", "[{\"keyword\":\"红色\",\"goodId\":\"1001\",\"type\":4}]");
+            var loop = new TxmClient();
+            var thread = new Thread(loop.LoopForTask) { IsBackground = true };
+            thread.Start();
+            JArray results = null;
+            for (int i = 0; i < 60 && (results?.Count ?? 0) == 0; i++)
+            {
+                Thread.Sleep(1000);
+                results = StandIns.Results(StandIns.TaskHost, "ClientSpider/finishPddSkuRankTask");
+            }
+            typeof(TxmClient).GetField("loop", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(loop, false);
+            Assert.Equal(1, (int)results.Single()["rank"]);
+            string log = File.ReadAllText(Path.Combine(Environment.CurrentDirectory, "Log", $"log_{DateTime.Now:yyyyMMddHH}.txt"));
+            Assert.Contains("JsonSerializationException", log);
+            Assert.True(thread.Join(30000));
+        }
+    }
+}
