@@ -13,15 +13,27 @@ namespace UploadVisitor.Tests
     {
         const string Tasks = "http://tasks.example/";
 
+        /// <summary>
+        /// Queues tasks for the client at host, lets it fetch and run them all, and returns what it reported.
+        /// </summary>
+        static JArray Run(IClientTask client, string host, string fetch, string tasks, string finish)
+        {
+            StandIns.Queue(host, fetch, tasks);
+            client.FetchTask();
+            while (client.HasTask())
+            {
+                // a success holds the client back for 20 ms
+                Thread.Sleep(50);
+                client.ExcuteTask();
+            }
+            return StandIns.Results(host, finish);
+        }
+
         static JObject RunTbRank(string keyword, string goodId, int type)
         {
             StandIns.Reset();
-            StandIns.Queue(StandIns.TaskHost, "ClientSpider/getPddSkuRankTask", $"[{{\"keyword\":\"{keyword}\",\"goodId\":\"{goodId}\",\"type\":{type}}}]");
-            var client = new TbRankClientTask();
-            client.FetchTask();
-            client.ExcuteTask();
-            string path = (type & 10) > 0 ? "ClientSpider/finishSkuRankTaskNew" : "ClientSpider/finishPddSkuRankTask";
-            return (JObject)StandIns.Results(StandIns.TaskHost, path).Single();
+            string finish = (type & 10) > 0 ? "ClientSpider/finishSkuRankTaskNew" : "ClientSpider/finishPddSkuRankTask";
+            return (JObject)Run(new TbRankClientTask(), StandIns.TaskHost, "ClientSpider/getPddSkuRankTask", $"[{{\"keyword\":\"{keyword}\",\"goodId\":\"{goodId}\",\"type\":{type}}}]", finish).Single();
         }
 
         [Fact]
@@ -91,11 +103,7 @@ namespace UploadVisitor.Tests
         public void OverloadAnswerFailsTheMobileSearch()
         {
             StandIns.Reset("{\"overload\":true}");
-            StandIns.Queue(StandIns.TaskHost, "ClientSpider/getPddSkuRankTask", "[{\"keyword\":\"红色\",\"goodId\":\"1001\",\"type\":4}]");
-            var client = new TbRankClientTask();
-            client.FetchTask();
-            client.ExcuteTask();
-            JObject r = (JObject)StandIns.Results(StandIns.TaskHost, "ClientSpider/finishPddSkuRankTask").Single();
+            JObject r = (JObject)Run(new TbRankClientTask(), StandIns.TaskHost, "ClientSpider/getPddSkuRankTask", "[{\"keyword\":\"红色\",\"goodId\":\"1001\",\"type\":4}]", "ClientSpider/finishPddSkuRankTask").Single();
             Assert.Equal("wx api调用失败", (string)r["msg"]);
         }
 
@@ -103,29 +111,19 @@ namespace UploadVisitor.Tests
         public void JalvidorUsesItsOwnServer()
         {
             StandIns.Reset();
-            StandIns.Queue(Tasks, "ClientSpider/getRankSearchTask", "[{\"keyword\":\"红色\",\"goodId\":\"1002\",\"type\":4}]");
-            var client = new JalvidorTbRankClientTask();
-            client.FetchTask();
-            client.ExcuteTask();
-            Assert.Equal(2, (int)StandIns.Results(Tasks, "ClientSpider/finishRankSearchTask").Single()["rank"]);
+            JArray r = Run(new JalvidorTbRankClientTask(), Tasks, "ClientSpider/getRankSearchTask", "[{\"keyword\":\"红色\",\"goodId\":\"1002\",\"type\":4}]", "ClientSpider/finishRankSearchTask");
+            Assert.Equal(2, (int)r.Single()["rank"]);
         }
 
         [Fact]
         public void FirstScreenReportsEveryItemWithoutLoadingPictures()
         {
             StandIns.Reset();
-            StandIns.Queue(StandIns.TaskHost, "ClientSpider/getFirstScreenTask", "[{\"keyword\":\"红色\"}]");
-            var client = new FirstScreenClientTask();
-            client.FetchTask();
-            client.ExcuteTask();
-            JArray infos = (JArray)StandIns.Results(StandIns.TaskHost, "ClientSpider/finishFirstScreenTask").Single()["rankInfos"];
+            JArray infos = (JArray)Run(new FirstScreenClientTask(), StandIns.TaskHost, "ClientSpider/getFirstScreenTask", "[{\"keyword\":\"红色\"}]", "ClientSpider/finishFirstScreenTask").Single()["rankInfos"];
             Assert.Equal(new[] { "2001:0:1", "1001:1:0", "1002:2:0", "1003:3:0" }, infos.Select(i => $"{i["goodId"]}:{i["rank"]}:{i["adRank"]}"));
             Assert.DoesNotContain(StandIns.Requests(), u => ((string)u).Contains("alicdn.com"));
             // the same page loaded without the filter does fetch its pictures
-            StandIns.Queue(StandIns.TaskHost, "ClientSpider/getPddHtmlTask", "[{\"url\":\"https://s.taobao.com/search?q=%E7%BA%A2%E8%89%B2\"}]");
-            var html = new GetPddHtmlClientTask();
-            html.FetchTask();
-            html.ExcuteTask();
+            Run(new GetPddHtmlClientTask(), StandIns.TaskHost, "ClientSpider/getPddHtmlTask", "[{\"url\":\"https://s.taobao.com/search?q=%E7%BA%A2%E8%89%B2\"}]", "ClientSpider/finishPddHtmlTask");
             Assert.Contains(StandIns.Requests(), u => ((string)u).Contains("alicdn.com"));
         }
 
@@ -133,16 +131,8 @@ namespace UploadVisitor.Tests
         public void PddRankCountsOrganicAndAdGoods()
         {
             StandIns.Reset();
-            StandIns.Queue(StandIns.TaskHost, "ClientSpider/getPddSkuRankTask", "[{\"keyword\":\"红色\",\"goodId\":\"1003\"},{\"keyword\":\"红色\",\"goodId\":\"2001\"},{\"keyword\":\"红色\",\"goodId\":\"1006\"}]");
-            var client = new PddRankClientTask();
-            client.FetchTask();
-            for (int i = 0; i < 3; i++)
-            {
-                // a success holds the client back for 20 ms
-                Thread.Sleep(50);
-                client.ExcuteTask();
-            }
-            JArray r = StandIns.Results(StandIns.TaskHost, "ClientSpider/finishPddSkuRankTask");
+            JArray r = Run(new PddRankClientTask(), StandIns.TaskHost, "ClientSpider/getPddSkuRankTask",
+                "[{\"keyword\":\"红色\",\"goodId\":\"1003\"},{\"keyword\":\"红色\",\"goodId\":\"2001\"},{\"keyword\":\"红色\",\"goodId\":\"1006\"}]", "ClientSpider/finishPddSkuRankTask");
             Assert.Equal(new[] { "3:0:", "0:1:", "0:0:当前无排名" }, r.Select(i => $"{i["rank"]}:{i["adRank"]}:{i["msg"]}"));
         }
 
@@ -150,11 +140,8 @@ namespace UploadVisitor.Tests
         public void PddHtmlIsReported()
         {
             StandIns.Reset();
-            StandIns.Queue(StandIns.TaskHost, "ClientSpider/getPddHtmlTask", "[{\"url\":\"http://mobile.yangkeduo.com/goods.html?goods_id=1004\"}]");
-            var client = new GetPddHtmlClientTask();
-            client.FetchTask();
-            client.ExcuteTask();
-            Assert.Contains("红色 运动鞋 C1", (string)StandIns.Results(StandIns.TaskHost, "ClientSpider/finishPddHtmlTask").Single()["html"]);
+            JArray r = Run(new GetPddHtmlClientTask(), StandIns.TaskHost, "ClientSpider/getPddHtmlTask", "[{\"url\":\"http://mobile.yangkeduo.com/goods.html?goods_id=1004\"}]", "ClientSpider/finishPddHtmlTask");
+            Assert.Contains("红色 运动鞋 C1", (string)r.Single()["html"]);
         }
 
         [Fact]

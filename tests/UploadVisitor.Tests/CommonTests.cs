@@ -32,17 +32,17 @@ namespace UploadVisitor.Tests
         {
             StandIns.Reset("{\"files\":{\"/download/new.txt\":\"new version\"}}");
             string save = Path.GetTempFileName();
-            bool progress = false;
+            var progress = new ManualResetEvent(false);
             var done = new ManualResetEvent(false);
             UpdateHandle.StartAsyncDownLoad(new SynFileInfo
             {
                 DownPath = UpdateHandle.UpdateUrl + "download/new.txt",
                 SavePath = save,
-                DownloadProgressChanged = (s, e) => progress = true,
+                DownloadProgressChanged = (s, e) => progress.Set(),
                 DownloadFileCompleted = (s, e) => done.Set(),
             });
             Assert.True(done.WaitOne(15000));
-            Assert.True(progress);
+            Assert.True(progress.WaitOne(5000));
             Assert.Equal("new version", File.ReadAllText(save));
         }
 

@@ -57,9 +57,9 @@ namespace UploadVisitor.clienttask
             }
         }
 
-        protected void LoadAndWait(string url)
+        protected bool LoadAndWait(string url)
         {
-            workWebView.LoadUrlAndWait(url);
+            return workWebView.LoadUrlAndWait(url);
         }
 
         /// <summary>

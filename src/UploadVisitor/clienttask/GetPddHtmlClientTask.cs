@@ -17,12 +17,11 @@ namespace UploadVisitor.clienttask
 
         private void getPddHtml()
         {
-            LoadAndWait(CurrentTask.url);
-            CurrentTask.html = workWebView.EvalScript("document.documentElement.outerHTML")?.ToString();
-            if (string.IsNullOrEmpty(CurrentTask.html))
+            if (!LoadAndWait(CurrentTask.url))
             {
                 throw new SearchRankException("Pdd页面获取异常");
             }
+            CurrentTask.html = workWebView.EvalScript("document.documentElement.outerHTML")?.ToString();
         }
 
         public override void ExcuteTask()
