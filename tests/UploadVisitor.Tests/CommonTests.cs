@@ -98,7 +98,7 @@ namespace UploadVisitor.Tests
 
         class PaintedLabel : FSkinLabel
         {
-            public Bitmap Paint()
+            public Bitmap Render()
             {
                 var bitmap = new Bitmap(Width, Height);
                 using (Graphics g = Graphics.FromImage(bitmap))
@@ -114,13 +114,13 @@ namespace UploadVisitor.Tests
         public void SkinnedLabelDrawsItsBorderAndCutsItsText()
         {
             var label = new PaintedLabel { Width = 80, Height = 24, BorderColor = Color.Red, Text = "" };
-            Assert.NotEqual(Color.Red.ToArgb(), label.Paint().GetPixel(40, 0).ToArgb());
+            Assert.NotEqual(Color.Red.ToArgb(), label.Render().GetPixel(40, 0).ToArgb());
             label.Border = true;
-            Assert.Equal(Color.Red.ToArgb(), label.Paint().GetPixel(40, 0).ToArgb());
+            Assert.Equal(Color.Red.ToArgb(), label.Render().GetPixel(40, 0).ToArgb());
 
             label.Border = false;
             label.Text = "一段很长很长很长很长很长的文字";
-            Bitmap cut = label.Paint();
+            Bitmap cut = label.Render();
             var fitted = new PaintedLabel { Width = 80, Height = 24 };
             using (Graphics g = Graphics.FromImage(cut))
             {
@@ -132,7 +132,7 @@ namespace UploadVisitor.Tests
                 Assert.EndsWith("...", text);
                 fitted.Text = text;
             }
-            Bitmap expected = fitted.Paint();
+            Bitmap expected = fitted.Render();
             for (int x = 0; x < cut.Width; x += 2)
                 for (int y = 0; y < cut.Height; y += 2)
                     Assert.Equal(expected.GetPixel(x, y), cut.GetPixel(x, y));
