@@ -2,13 +2,13 @@
 """Stand-in for the servers and sites the program talks to, answering every host as one local HTTP proxy
 (http_proxy / https_proxy point at it; https through CONNECT with a certificate made at start).
 
-- task servers (any host): GET .../ClientSpider/get* hands out the tasks queued for that host and path;
+- task servers (any host): GET .../ClientSpider/get* hands out the tasks queued for that host, path and type;
   POST .../ClientSpider/finish* keeps each reported result (form field result, JSON).
 - update server: .../application/checkTBKCLientVersion answers needUpdate against latest_version; no answer without one.
 - help copy: .../TXMZonghengController/helpCopy answers isOk for the sids in help_sids.
 - s.taobao.com/search, s.m.taobao.com/h5, acs.m.taobao.com mobile search API, mobile.yangkeduo.com search and
   goods pages: all search the catalogue (stubs/catalogue.json) by keyword, pageSize items a page.
-Control, on any host: POST /_stub/tasks/<path> (JSON array), GET /_stub/results/<path>, POST /_stub/config
+Control, on any host: POST /_stub/tasks/<path>[?type=N] (JSON array), GET /_stub/results/<path>, POST /_stub/config
 (JSON: latest_version, help_sids, files {path: text}, catalogue, overload), GET /_stub/requests, POST /_stub/reset.
 Usage: server.py PORT
 """
@@ -109,8 +109,9 @@ class Handler(BaseHTTPRequestHandler):
 
     def route(self, host, path, query, body):
         config = state["config"]
+        queue = path + (f'?type={query["type"]}' if "type" in query else "")  # one queue per path and task type
         if path.startswith("/_stub/tasks/"):
-            state["tasks"].setdefault((host, path[12:]), []).extend(json.loads(body))
+            state["tasks"].setdefault((host, queue[12:]), []).extend(json.loads(body))
             return self.reply_json({"isOk": True})
         if path.startswith("/_stub/results/"):
             return self.reply_json(state["results"].get((host, path[14:]), []))
@@ -125,7 +126,7 @@ class Handler(BaseHTTPRequestHandler):
         if path in config["files"]:
             return self.reply(config["files"][path], content_type="application/octet-stream")
         if "/ClientSpider/get" in path:
-            tasks = state["tasks"].pop((host, path), [])
+            tasks = state["tasks"].pop((host, queue), [])
             return self.reply_json({"isOk": True, "res": tasks})
         if "/ClientSpider/finish" in path:
             result = parse_qs(body.decode("utf-8"))["result"][0]

@@ -33,7 +33,7 @@ namespace UploadVisitor.Tests
         {
             StandIns.Reset();
             string finish = (type & 10) > 0 ? "ClientSpider/finishSkuRankTaskNew" : "ClientSpider/finishPddSkuRankTask";
-            return (JObject)Run(new TbRankClientTask(), StandIns.TaskHost, "ClientSpider/getPddSkuRankTask", $"[{{\"keyword\":\"{keyword}\",\"goodId\":\"{goodId}\",\"type\":{type}}}]", finish).Single();
+            return (JObject)Run(new TbRankClientTask(), StandIns.TaskHost, "ClientSpider/getPddSkuRankTask?type=3", $"[{{\"keyword\":\"{keyword}\",\"goodId\":\"{goodId}\",\"type\":{type}}}]", finish).Single();
         }
 
         [Fact]
@@ -87,7 +87,7 @@ namespace UploadVisitor.Tests
         public void FailedSearchIsReportedAndHoldsTheClientBack()
         {
             StandIns.Reset();
-            StandIns.Queue(StandIns.TaskHost, "ClientSpider/getPddSkuRankTask", "[{\"keyword\":\"没有\",\"goodId\":\"shopA\",\"type\":3},{\"keyword\":\"红色\",\"goodId\":\"shopA\",\"type\":3}]");
+            StandIns.Queue(StandIns.TaskHost, "ClientSpider/getPddSkuRankTask?type=3", "[{\"keyword\":\"没有\",\"goodId\":\"shopA\",\"type\":3},{\"keyword\":\"红色\",\"goodId\":\"shopA\",\"type\":3}]");
             var client = new TbRankClientTask();
             client.FetchTask();
             client.ExcuteTask();
@@ -103,7 +103,7 @@ namespace UploadVisitor.Tests
         public void OverloadAnswerFailsTheMobileSearch()
         {
             StandIns.Reset("{\"overload\":true}");
-            JObject r = (JObject)Run(new TbRankClientTask(), StandIns.TaskHost, "ClientSpider/getPddSkuRankTask", "[{\"keyword\":\"红色\",\"goodId\":\"1001\",\"type\":4}]", "ClientSpider/finishPddSkuRankTask").Single();
+            JObject r = (JObject)Run(new TbRankClientTask(), StandIns.TaskHost, "ClientSpider/getPddSkuRankTask?type=3", "[{\"keyword\":\"红色\",\"goodId\":\"1001\",\"type\":4}]", "ClientSpider/finishPddSkuRankTask").Single();
             Assert.Equal("wx api调用失败", (string)r["msg"]);
         }
 
@@ -149,7 +149,7 @@ namespace UploadVisitor.Tests
         {
             StandIns.Reset();
             StandIns.Queue(StandIns.TaskHost, "ClientSpider/getFirstScreenTask", "[1]");
-            StandIns.Queue(StandIns.TaskHost, "ClientSpider/getPddSkuRankTask", "[{\"keyword\":\"红色\",\"goodId\":\"1001\",\"type\":4}]");
+            StandIns.Queue(StandIns.TaskHost, "ClientSpider/getPddSkuRankTask?type=3", "[{\"keyword\":\"红色\",\"goodId\":\"1001\",\"type\":4}]");
             var loop = new TxmClient();
             var thread = new Thread(loop.LoopForTask) { IsBackground = true };
             thread.Start();
