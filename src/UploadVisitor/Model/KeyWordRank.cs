@@ -16,17 +16,24 @@ namespace UploadVisitor.Model
     }
 
     /// <summary>
+    /// 任务的执行结果：失败时 success 为 false，msg 为原因
+    /// </summary>
+    abstract class ClientTaskResult
+    {
+        public string msg { get; set; }
+        public bool success { get; set; } = true;
+    }
+
+    /// <summary>
     /// 关键词排名任务及其结果
     /// </summary>
-    class KeyWordRank
+    class KeyWordRank : ClientTaskResult
     {
         public string keyword { get; set; }
         public string goodId { get; set; }
         public CLIENTYPE type { get; set; }
         public int rank { get; set; }
         public int adRank { get; set; }
-        public string msg { get; set; }
-        public bool success { get; set; } = true;
         public List<RankInfo> rankInfos { get; set; }
     }
 
@@ -46,11 +53,9 @@ namespace UploadVisitor.Model
     /// <summary>
     /// 页面抓取任务及其结果
     /// </summary>
-    class PddHtmlTask
+    class PddHtmlTask : ClientTaskResult
     {
         public string url { get; set; }
         public string html { get; set; }
-        public string msg { get; set; }
-        public bool success { get; set; } = true;
     }
 }

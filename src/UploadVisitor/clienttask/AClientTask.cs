@@ -13,7 +13,7 @@ namespace UploadVisitor.clienttask
     /// <summary>
     /// 任务客户端基类：任务队列、惩罚时间和共用的浏览器
     /// </summary>
-    abstract class AClientTask<T> : IClientTask
+    abstract class AClientTask<T> : IClientTask where T : ClientTaskResult
     {
         /// <summary>
         /// 循环一次只执行一个客户端，所以所有客户端共用一个浏览器
@@ -22,8 +22,16 @@ namespace UploadVisitor.clienttask
         protected Queue<T> task_queue = new Queue<T>();
 
         public string Host { get; protected set; }
+        /// <summary>
+        /// PunishTime 初始为最小值，启动时即可执行
+        /// </summary>
         public DateTime PunishTime { get; set; }
         public T CurrentTask { get; protected set; }
+
+        protected AClientTask()
+        {
+            SetHost();
+        }
 
         protected virtual void SetHost()
         {
@@ -87,9 +95,9 @@ namespace UploadVisitor.clienttask
         }
 
         /// <summary>
-        /// 执行 search 并反馈当前任务；查询失败时由 failed 记下原因，也反馈，并暂停 20 分钟
+        /// 执行 search 并反馈当前任务；查询失败时记下原因，也反馈，并暂停 20 分钟
         /// </summary>
-        protected void ExcuteSearch(Action search, Action<string> failed)
+        protected void ExcuteSearch(Action search)
         {
             CheckBeforeExcute();
             try
@@ -99,7 +107,8 @@ namespace UploadVisitor.clienttask
             }
             catch (SearchRankException e)
             {
-                failed(e.Message);
+                CurrentTask.success = false;
+                CurrentTask.msg = e.Message;
                 PunishTime = DateTime.Now.AddMinutes(20);
             }
             FeedBack(JsonConvert.SerializeObject(CurrentTask));

@@ -1,5 +1,4 @@
 using EO.WebBrowser;
-using System;
 using System.Collections.Generic;
 using System.Web;
 using UploadVisitor.Common;
@@ -13,12 +12,6 @@ namespace UploadVisitor.clienttask
     class FirstScreenClientTask : AClientTask<KeyWordRank>
     {
         private readonly PictureFilterHandle filter_pc = new PictureFilterHandle("https://g-search[123]\\.alicdn\\.com/img/bao/uploaded.*?", "https://img.alicdn.com/imgextra");
-
-        public FirstScreenClientTask()
-        {
-            SetHost();
-            PunishTime = DateTime.Now.AddMinutes(-10);
-        }
 
         private void searchFirstScreen()
         {
@@ -61,7 +54,7 @@ namespace UploadVisitor.clienttask
 
         public override void ExcuteTask()
         {
-            ExcuteSearch(searchFirstScreen, msg => { CurrentTask.success = false; CurrentTask.msg = msg; });
+            ExcuteSearch(searchFirstScreen);
         }
 
         public override void FeedBack(string result)

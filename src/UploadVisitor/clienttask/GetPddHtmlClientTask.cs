@@ -1,4 +1,3 @@
-using System;
 using UploadVisitor.Common;
 using UploadVisitor.Model;
 
@@ -9,12 +8,6 @@ namespace UploadVisitor.clienttask
     /// </summary>
     class GetPddHtmlClientTask : AClientTask<PddHtmlTask>
     {
-        public GetPddHtmlClientTask()
-        {
-            SetHost();
-            PunishTime = DateTime.Now.AddMinutes(-10);
-        }
-
         private void getPddHtml()
         {
             if (!LoadAndWait(CurrentTask.url))
@@ -26,7 +19,7 @@ namespace UploadVisitor.clienttask
 
         public override void ExcuteTask()
         {
-            ExcuteSearch(getPddHtml, msg => { CurrentTask.success = false; CurrentTask.msg = msg; });
+            ExcuteSearch(getPddHtml);
         }
 
         public override void FeedBack(string result)

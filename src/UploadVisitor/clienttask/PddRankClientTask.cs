@@ -1,5 +1,4 @@
 using EO.WebBrowser;
-using System;
 using System.Web;
 using UploadVisitor.Common;
 using UploadVisitor.Model;
@@ -11,12 +10,6 @@ namespace UploadVisitor.clienttask
     /// </summary>
     class PddRankClientTask : AClientTask<KeyWordRank>
     {
-        public PddRankClientTask()
-        {
-            SetHost();
-            PunishTime = DateTime.Now.AddMinutes(-10);
-        }
-
         private void searchPddRank()
         {
             LoadAndWait(Constant.PddSearchUrl + HttpUtility.UrlEncode(CurrentTask.keyword));
@@ -58,7 +51,7 @@ namespace UploadVisitor.clienttask
 
         public override void ExcuteTask()
         {
-            ExcuteSearch(searchPddRank, msg => { CurrentTask.success = false; CurrentTask.msg = msg; });
+            ExcuteSearch(searchPddRank);
         }
 
         public override void FeedBack(string result)
