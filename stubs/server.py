@@ -124,7 +124,7 @@ class Handler(BaseHTTPRequestHandler):
             reset()
             return self.reply_json({"isOk": True})
         if path in config["files"]:
-            return self.reply(config["files"][path], content_type="application/octet-stream")
+            return self.reply(config["files"][path], content_type="text/html; charset=utf-8")
         if "/ClientSpider/get" in path:
             tasks = state["tasks"].pop((host, queue), [])
             return self.reply_json({"isOk": True, "res": tasks})

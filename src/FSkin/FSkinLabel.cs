@@ -87,6 +87,7 @@ namespace FSkin
                 g.DrawPath(borderPen, frame);
                 borderPen.Dispose();
             }
+            frame.Dispose();
 
             string text = Text;
             // Shortens the text one character at a time until it measures narrower than the

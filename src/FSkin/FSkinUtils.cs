@@ -55,7 +55,7 @@ namespace FSkin
             gp.AddArc(new Rectangle(rectangle.X, rectangle.Bottom - l - 1, l, l), 90, 90);
 
             gp.AddLine(new Point(rectangle.X, rectangle.Bottom - r - 1), new Point(rectangle.X, rectangle.Y + r));
-            gp.AddArc(new Rectangle(rectangle.X + 1, rectangle.Y, l, l), 180, 90);
+            gp.AddArc(new Rectangle(rectangle.X, rectangle.Y, l, l), 180, 90);
 
             return gp;
         }

@@ -100,6 +100,22 @@ namespace UploadVisitor.Tests
         }
 
         [Fact]
+        public void BrokenSearchAnswersAreReportedAsFailures()
+        {
+            // a desktop page whose data lacks the item list, and a mobile API success without data
+            var files = new JObject
+            {
+                ["/search"] = "<script>g_page_config = { mods: {} };</script>",
+                ["/h5/mtop.taobao.wsearch.h5search/1.0/"] = "mtopjsonp1({\"ret\":[\"SUCCESS::调用成功\"]})",
+            };
+            StandIns.Reset(new JObject { ["files"] = files }.ToString());
+            JObject pc = (JObject)Run(new TbRankClientTask(), StandIns.TaskHost, "ClientSpider/getPddSkuRankTask?type=3", "[{\"keyword\":\"红色\",\"goodId\":\"1006\",\"type\":1}]", "ClientSpider/finishPddSkuRankTask").Single();
+            Assert.Equal("False:Pc查询异常", $"{pc["success"]}:{pc["msg"]}");
+            JObject wx = (JObject)Run(new TbRankClientTask(), StandIns.TaskHost, "ClientSpider/getPddSkuRankTask?type=3", "[{\"keyword\":\"红色\",\"goodId\":\"1006\",\"type\":4}]", "ClientSpider/finishPddSkuRankTask")[1];
+            Assert.Equal("False:wx api调用失败", $"{wx["success"]}:{wx["msg"]}");
+        }
+
+        [Fact]
         public void OverloadAnswerFailsTheMobileSearch()
         {
             StandIns.Reset("{\"overload\":true}");
@@ -163,6 +179,37 @@ namespace UploadVisitor.Tests
             Assert.Equal(1, (int)results.Single()["rank"]);
             string log = File.ReadAllText(Path.Combine(Environment.CurrentDirectory, "Log", $"log_{DateTime.Now:yyyyMMddHH}.txt"));
             Assert.Contains("JsonSerializationException", log);
+            Assert.True(thread.Join(30000));
+        }
+
+        [Fact]
+        public void LoopPausesAfterATaskThatThrows()
+        {
+            StandIns.Reset();
+            // the failed first search holds the client back, so the second task throws
+            StandIns.Queue(StandIns.TaskHost, "ClientSpider/getPddSkuRankTask?type=3", "[{\"keyword\":\"没有\",\"goodId\":\"shopA\",\"type\":3},{\"keyword\":\"红色\",\"goodId\":\"shopA\",\"type\":3}]");
+            string logFile = Path.Combine(Environment.CurrentDirectory, "Log", $"log_{DateTime.Now:yyyyMMddHH}.txt");
+            int logStart = File.Exists(logFile) ? File.ReadAllText(logFile).Length : 0;
+            var loop = new TxmClient();
+            var thread = new Thread(loop.LoopForTask) { IsBackground = true };
+            thread.Start();
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            TimeSpan failed = TimeSpan.Zero, thrown = TimeSpan.Zero;
+            while (clock.Elapsed.TotalSeconds < 90 && thrown == TimeSpan.Zero)
+            {
+                Thread.Sleep(200);
+                if (failed == TimeSpan.Zero && StandIns.Results(StandIns.TaskHost, "ClientSpider/finishSkuRankTaskNew").Count > 0)
+                {
+                    failed = clock.Elapsed;
+                }
+                if (File.Exists(logFile) && File.ReadAllText(logFile).Substring(logStart).Contains("RunningStatusException"))
+                {
+                    thrown = clock.Elapsed;
+                }
+            }
+            typeof(TxmClient).GetField("loop", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(loop, false);
+            // the 5 second pause follows the failed task and the one that threw
+            Assert.True(failed > TimeSpan.Zero && (thrown - failed).TotalSeconds > 8, $"{failed} {thrown}");
             Assert.True(thread.Join(30000));
         }
     }

@@ -19,6 +19,7 @@ namespace UploadVisitor.Common
             catch(Exception e)
             {
                 Console.WriteLine(e);
+                throw;
             }
             finally
             {

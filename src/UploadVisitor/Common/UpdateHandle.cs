@@ -49,6 +49,7 @@ namespace UploadVisitor.Common
             m_webClient.DownloadProgressChanged += new DownloadProgressChangedEventHandler(m_SynFileInfo.DownloadProgressChanged);
             //设定DownloadFile Complete Event
             m_webClient.DownloadFileCompleted += new System.ComponentModel.AsyncCompletedEventHandler(m_SynFileInfo.DownloadFileCompleted);
+            m_webClient.DownloadFileCompleted += (sender, e) => m_webClient.Dispose();
             //开始非同步下载
             m_webClient.DownloadFileAsync(new Uri(m_SynFileInfo.DownPath), m_SynFileInfo.SavePath, m_SynFileInfo);
         }

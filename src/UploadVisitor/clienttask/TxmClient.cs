@@ -53,8 +53,15 @@ namespace UploadVisitor.clienttask
                     if (client?.HasTask() == true)
                     {
                         sleeps = 0;
-                        client.ExcuteTask();
-                        Thread.Sleep(sleepTime);
+                        try
+                        {
+                            client.ExcuteTask();
+                        }
+                        finally
+                        {
+                            // A task that throws is followed by the same pause.
+                            Thread.Sleep(sleepTime);
+                        }
                     }
                     else
                     {
