@@ -29,6 +29,23 @@ namespace UploadVisitor.Tests
             return StandIns.Results(host, finish);
         }
 
+        static string LogFile => Path.Combine(Environment.CurrentDirectory, "Log", $"log_{DateTime.Now:yyyyMMddHH}.txt");
+
+        /// <summary>
+        /// Starts the task loop on its own thread; the returned call stops it and tells whether the thread ended.
+        /// </summary>
+        static Func<bool> StartLoop()
+        {
+            var loop = new TxmClient();
+            var thread = new Thread(loop.LoopForTask) { IsBackground = true };
+            thread.Start();
+            return () =>
+            {
+                typeof(TxmClient).GetField("loop", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(loop, false);
+                return thread.Join(30000);
+            };
+        }
+
         static JObject RunTbRank(string keyword, string goodId, int type)
         {
             StandIns.Reset();
@@ -166,20 +183,16 @@ namespace UploadVisitor.Tests
             StandIns.Reset();
             StandIns.Queue(StandIns.TaskHost, "ClientSpider/getFirstScreenTask", "[1]");
             StandIns.Queue(StandIns.TaskHost, "ClientSpider/getPddSkuRankTask?type=3", "[{\"keyword\":\"红色\",\"goodId\":\"1001\",\"type\":4}]");
-            var loop = new TxmClient();
-            var thread = new Thread(loop.LoopForTask) { IsBackground = true };
-            thread.Start();
+            Func<bool> stop = StartLoop();
             JArray results = null;
             for (int i = 0; i < 60 && (results?.Count ?? 0) == 0; i++)
             {
                 Thread.Sleep(1000);
                 results = StandIns.Results(StandIns.TaskHost, "ClientSpider/finishPddSkuRankTask");
             }
-            typeof(TxmClient).GetField("loop", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(loop, false);
+            Assert.True(stop());
             Assert.Equal(1, (int)results.Single()["rank"]);
-            string log = File.ReadAllText(Path.Combine(Environment.CurrentDirectory, "Log", $"log_{DateTime.Now:yyyyMMddHH}.txt"));
-            Assert.Contains("JsonSerializationException", log);
-            Assert.True(thread.Join(30000));
+            Assert.Contains("JsonSerializationException", File.ReadAllText(LogFile));
         }
 
         [Fact]
@@ -188,11 +201,9 @@ namespace UploadVisitor.Tests
             StandIns.Reset();
             // the failed first search holds the client back, so the second task throws
             StandIns.Queue(StandIns.TaskHost, "ClientSpider/getPddSkuRankTask?type=3", "[{\"keyword\":\"没有\",\"goodId\":\"shopA\",\"type\":3},{\"keyword\":\"红色\",\"goodId\":\"shopA\",\"type\":3}]");
-            string logFile = Path.Combine(Environment.CurrentDirectory, "Log", $"log_{DateTime.Now:yyyyMMddHH}.txt");
+            string logFile = LogFile;
             int logStart = File.Exists(logFile) ? File.ReadAllText(logFile).Length : 0;
-            var loop = new TxmClient();
-            var thread = new Thread(loop.LoopForTask) { IsBackground = true };
-            thread.Start();
+            Func<bool> stop = StartLoop();
             var clock = System.Diagnostics.Stopwatch.StartNew();
             TimeSpan failed = TimeSpan.Zero, thrown = TimeSpan.Zero;
             while (clock.Elapsed.TotalSeconds < 90 && thrown == TimeSpan.Zero)
@@ -207,10 +218,9 @@ namespace UploadVisitor.Tests
                     thrown = clock.Elapsed;
                 }
             }
-            typeof(TxmClient).GetField("loop", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(loop, false);
+            Assert.True(stop());
             // the 5 second pause follows the failed task and the one that threw
             Assert.True(failed > TimeSpan.Zero && (thrown - failed).TotalSeconds > 8, $"{failed} {thrown}");
-            Assert.True(thread.Join(30000));
         }
     }
 }
