@@ -12,15 +12,15 @@ namespace UploadVisitor.clienttask
     class TxmClient{
         IClientTask client;     
 
-        List<IClientTask> cts;
+        List<IClientTask> clients;
 
         const int sleepTime = 5000;
         public bool isRunning = false;
         private bool loop;
-        private int taskType=0;
+        private int clientIndex=0;
         #region 创建查询对象
         public  TxmClient() {
-            cts = new List<IClientTask>()
+            clients = new List<IClientTask>()
             {
                 new FirstScreenClientTask(),
                 new TbRankClientTask(),
@@ -92,19 +92,19 @@ namespace UploadVisitor.clienttask
             }
         }
         /// <summary>
-        /// Round-robin over cts. The index wraps to 0 after the last entry.
+        /// Round-robin over clients. The index wraps to 0 after the last entry.
         /// </summary>
         private IClientTask SwitchTask() {
             IClientTask client = null;
-            if (taskType >= cts.Count)
+            if (clientIndex >= clients.Count)
             {//从头再来
-                taskType = 0;
+                clientIndex = 0;
             }
-            if (taskType < cts.Count)
+            if (clientIndex < clients.Count)
             {
-                client = cts[taskType];
+                client = clients[clientIndex];
             }
-            taskType++;
+            clientIndex++;
             return client;
         }
     }
