@@ -56,7 +56,7 @@ namespace UploadVisitor.Common
 
         public const string UpdateUrl = "http://www.update.example/";
         private static object locker = new object();
-        public static string GetUploadJson()
+        public static string GetUpdateJson()
         {
             string[] origins = new string[] { UpdateUrl,"http://clientversion.mirror-one.example/","http://clientversion.mirror-two.example/" };
             string result = "";
@@ -95,11 +95,11 @@ namespace UploadVisitor.Common
 
         public static bool checkVersionNeedUpdate()
         {
-            string responese = GetUploadJson();
-            Console.WriteLine("update: " + responese);
-            if (string.IsNullOrEmpty(responese)) return false;
-            var responeseObj = JObject.Parse(responese);
-            return Convert.ToBoolean(responeseObj["needUpdate"]);
+            string response = GetUpdateJson();
+            Console.WriteLine("update: " + response);
+            if (string.IsNullOrEmpty(response)) return false;
+            var responseObj = JObject.Parse(response);
+            return Convert.ToBoolean(responseObj["needUpdate"]);
         }
      }
 }
