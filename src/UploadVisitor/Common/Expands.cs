@@ -14,7 +14,7 @@ namespace UploadVisitor.Common
     {
         public static long ToTimeStampMs(this DateTime dt)
         {
-            return (dt.ToUniversalTime().Ticks - 621355968000000000) / 10000;
+            return (dt.ToUniversalTime().Ticks - 621355968000000000) / TimeSpan.TicksPerMillisecond;
         }
         public static bool IsDigits(this string value)
         {
